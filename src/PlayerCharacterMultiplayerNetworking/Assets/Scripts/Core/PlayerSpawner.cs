@@ -8,14 +8,14 @@ public class PlayerSpawner : MonoBehaviour
 
     void Start()
     {
-        if (!NetworkManager.Singleton.IsServer)
-            return;
-
         NetworkManager.Singleton.OnClientConnectedCallback += OnClientConnected;
     }
 
     void OnClientConnected(ulong clientId)
     {
+        if (!NetworkManager.Singleton.IsServer)
+            return;
+
         var spawnPoint = spawnPoints[Random.Range(0, spawnPoints.Length)];
 
         GameObject playerInstance = Instantiate(

@@ -34,7 +34,7 @@ public class UILogger : MonoBehaviour
         else
             logBuilder.AppendLine($"[{timestamp}] {logString}");
         // Limit max lines
-        string[] lines = logBuilder.ToString().Split('\n');
+        string[] lines = logBuilder.ToString().TrimEnd('\n').Split('\n');
         if (lines.Length > maxLines)
         {
             logBuilder.Clear();

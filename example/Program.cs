@@ -137,7 +137,7 @@ for (int wait = 0; ; Thread.Sleep(16))
 // A line for each active object that shows something: text, a sprite, a body's position or animator values.
 void Show()
 {
-    foreach (var g in PlayerLoop.scene.Where(g => g.activeInHierarchy))
+    foreach (var g in PlayerLoop.Active)
     {
         var sprite = g.GetComponent<Image>()?.sprite ?? g.GetComponent<SpriteRenderer>()?.sprite;
         var animator = g.GetComponent<Animator>();

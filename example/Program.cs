@@ -128,7 +128,7 @@ for (int wait = 0; ; Thread.Sleep(16))
         case "key": Input.down = Enum.Parse<KeyCode>(word[1]); break;
         case "axis": Input.axes[word[1]] = float.Parse(word[2]); break;
         case "wait": wait = int.Parse(word[1]); break;
-        case "pickup": ServerInventoryActions.Instance.PickupItemServerRpc(target?.GetComponent<NetworkObject>()); break;
+        case "pickup": ServerInventoryActions.Instance.PickupItemServerRpc(target?.GetComponent<NetworkObject>(), new ServerRpcParams { Receive = { SenderClientId = ulong.Parse(word.ElementAtOrDefault(2) ?? "0") } }); break;
         case "show": Show(); break;
         case "quit": return;
     }

@@ -36,10 +36,14 @@ public class GameTests
     public void JoinConnectsToHostOrFails()
     {
         Run("click Join;type IP 127.0.0.1;click Join;wait 200", "Please enter host IP!", "Cannot connect or disconnected.", "Failed to connect to host.");
-        var host = Start("click Host;wait 300;show");
+        // The joined player does not walk with the host's keys, and its pick-up request, which the host cannot add, leaves the item
+        var host = Start("click Host;wait 300;axis Horizontal 1;pickup Wood 1;show");
         while (!host.StandardOutput.ReadLine().StartsWith("Started as Host")) { }
         Run("type IP 127.0.0.1;click Join;wait 10", "Connected! ClientID: 1");
-        Assert.Equal(2, Regex.Matches(host.StandardOutput.ReadToEnd(), "Player: ").Count);
+        string output = host.StandardOutput.ReadToEnd();
+        Assert.Equal(2, Regex.Matches(output, "Player: ").Count);
+        Assert.Contains("Player: (0.00, 0.00)", output);
+        Assert.Contains("Wood: woodWorld", output);
     }
 
     [Fact]
@@ -77,7 +81,7 @@ public class GameTests
         var manager = slot.gameObject.AddComponent<InventoryManager>();
         manager.slots = new[] { slot };
         manager.Add(null, 1);
-        manager.Add(new Item { maxStack = 4 }, 5);
+        Assert.Equal(1, manager.Add(new Item { maxStack = 4 }, 5));
         Assert.Equal("4", slot.quantityText.text);
     }
 

@@ -17,10 +17,10 @@ public class InventoryManager : MonoBehaviour
         playerInventory = inventory;
     }
 
-    // Tops up the stacks of this item first, then fills empty slots; what does not fit is not added
-    public void Add(Item item, int quantity)
+    // Tops up the stacks of this item first, then fills empty slots; returns the quantity that does not fit
+    public int Add(Item item, int quantity)
     {
-        if (item == null) return;
+        if (item == null) return quantity;
 
         foreach (InventorySlot slot in slots.OrderBy(s => s.item != item))
         {
@@ -31,6 +31,7 @@ public class InventoryManager : MonoBehaviour
                 quantity -= moved;
             }
         }
+        return quantity;
     }
 
     public void DropHeldItem()

@@ -53,9 +53,9 @@ public class ServerInventoryActions : NetworkBehaviour
             if (inventoryHolder?.InventoryManager != null)
             {
                 InventoryManager manager = inventoryHolder.InventoryManager;
-                manager.Add(ItemDatabase.Instance.GetItemByCode(dropComp.ItemCode.Value.ToString()), dropComp.Quantity.Value);
+                dropComp.Quantity.Value = manager.Add(ItemDatabase.Instance.GetItemByCode(dropComp.ItemCode.Value.ToString()), dropComp.Quantity.Value);
+                if (dropComp.Quantity.Value == 0) itemObj.Despawn();
             }
         }
-        itemObj.Despawn();
     }
 }

@@ -69,8 +69,8 @@ public class WorldDroppedItem : NetworkBehaviour
 
         if (manager != null)
         {
-            manager.Add(ItemDatabase.Instance?.GetItemByCode(ItemCode.Value.ToString()), Quantity.Value);
-            NetworkObject.Despawn();
+            Quantity.Value = manager.Add(ItemDatabase.Instance?.GetItemByCode(ItemCode.Value.ToString()), Quantity.Value);
+            if (Quantity.Value == 0) NetworkObject.Despawn();
         }
     }
 }

@@ -15,11 +15,13 @@ public class PlayerMovement : NetworkBehaviour
 
     void Update()
     {
+        if (!IsOwner) return;
         UpdateAnimation();
     }
 
     void FixedUpdate()
     {
+        if (!IsOwner) return;
         UpdateMovement();
     }
 

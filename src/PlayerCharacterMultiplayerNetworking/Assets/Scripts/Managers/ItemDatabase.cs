@@ -28,7 +28,7 @@ public class ItemDatabase : MonoBehaviour
 
     public Item GetItemByCode(string code)
     {
-        itemsByCode.TryGetValue(code, out Item db);
-        return db;
+        itemsByCode.TryGetValue(code, out Item item);
+        return item;
     }
 }
